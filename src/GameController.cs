@@ -228,7 +228,7 @@ public class GameController : MonoBehaviour
                         UIController.Instance.SlideResetBonusOfferOut(false);
                         QuestUIController.Instance.ShowNotification(false);
                         CameraMoveController.Instance.SetDriveCamera(true);
-                        AnimationController.Instance.SetTimeTextAnimationValues(outAnimation: false, bigAnimation: false);
+                        AnimationController.Instance.SetTimeTextAnimationValues(hide: false, flow: false);
                         AnimationController.Instance.SetProgressPanelAnimationValue(false);
                         AnimationController.Instance.HideTopPanel(true);
                         driveToRacetrackPath.SetActive(true);
@@ -243,8 +243,8 @@ public class GameController : MonoBehaviour
                         break;
                     case GameState.Race:
                         CameraMoveController.Instance.canMove = false;
-                        AnimationController.Instance.SetBonusAnimationValue(outAnimation: false, bigAnimation: false);
-                        AnimationController.Instance.SetTimeTextAnimationValues(outAnimation: false, bigAnimation: true);
+                        AnimationController.Instance.SetBonusAnimationValue(hide: false, showBonusText: false);
+                        AnimationController.Instance.SetTimeTextAnimationValues(hide: false, flow: true);
                         StartCoroutine(CheckTaps());
                         StartCoroutine(RecordRace());
                         StartCoroutine(DriveGhost());
@@ -366,8 +366,8 @@ public class GameController : MonoBehaviour
 
         UIController.Instance.DrivingHandsSetActive(false);
         CameraMoveController.Instance.SetDriveCamera(false);
-        AnimationController.Instance.SetTimeTextAnimationValues(outAnimation: false, bigAnimation: false);
-        AnimationController.Instance.SetBonusAnimationValue(outAnimation: true, bigAnimation: false);
+        AnimationController.Instance.SetTimeTextAnimationValues(hide: false, flow: false);
+        AnimationController.Instance.SetBonusAnimationValue(hide: true, showBonusText: false);
         racePath.SetActive(false);
         driveFromRacetrackPath.SetActive(true);
         CarMoveController.Instance.activePath = ActivePath.DriveFromRacePath;
@@ -438,7 +438,7 @@ public class GameController : MonoBehaviour
 
         yield return new WaitForSeconds(2.5f);
 
-        AnimationController.Instance.SetTimeTextAnimationValues(outAnimation: true, bigAnimation: false);
+        AnimationController.Instance.SetTimeTextAnimationValues(hide: true, flow: false);
 
         yield return new WaitForSeconds(1f);
 

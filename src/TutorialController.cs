@@ -63,6 +63,7 @@ public class TutorialController : MonoBehaviour {
 		GameController.Instance.OnDriveEnded += OnDriveEnded;
 
 		yield return new WaitForSeconds(.5f);
+		ShowTutorialStep();
 	}
 
 	/// <summary>
