@@ -29,6 +29,8 @@ public class MoneyController : MonoBehaviour
     void Awake()
     {
         TouchControl.Instance.OnTouch += OnTouch;
+        // A hired person multiplies a part's research from now on.
+        Person.OnPersonBought += part => RecalculateRPPS();
     }
 
     void Update()
