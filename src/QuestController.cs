@@ -272,7 +272,15 @@ public class QuestController : MonoBehaviour
                 quest.goal = sponsor.Level + Random.Range(1, 4);
                 break;
             case QuestGoalType.Hire:
-                quest.anyPerson = true;
+                Person person = System.Array.Find(sc.AllPeople, p => p.IsVisible);
+                if (person != null)
+                    quest.personPart = person.PartToUpgrade;
+                else
+                {
+                    // Nobody can be hired yet: tap the car instead.
+                    quest.goalType = QuestGoalType.TapCar;
+                    quest.goal = Random.Range(3, 8) * 10;
+                }
                 break;
             case QuestGoalType.Building:
                 quest.building = sc.HaveTwoCars ? (Buildings)Random.Range(0, 5) : Buildings.Garage;
