@@ -104,16 +104,17 @@ namespace UnityEngine
             Input.EndFrame();
             Input.Release();
             Application.targetFrameRate = -1;
-            // Static events of the game's classes would still call into the destroyed scene.
+            // The game's static fields start again as in a new process; its static events would
+            // otherwise still call into the destroyed scene.
             Assembly stubs = typeof(Engine).Assembly;
             foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
             {
-                if (a != stubs && !a.GetReferencedAssemblies().Any(r => r.Name == stubs.GetName().Name))
+                if (a == stubs || !a.GetReferencedAssemblies().Any(r => r.Name == stubs.GetName().Name))
                     continue;
                 foreach (Type t in a.GetTypes().Where(t => !t.IsGenericTypeDefinition))
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                        if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsLiteral && !f.IsInitOnly)
-                            f.SetValue(null, null);
+                        if (!f.IsLiteral && !f.IsInitOnly)
+                            f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
             }
         }
 
