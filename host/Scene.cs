@@ -62,7 +62,7 @@ public static class Scene
         canvas = Obj("Canvas").transform;
 
         // Controllers, in the order the engine wakes and starts them: the team's state first, the
-        // tutorial after the game has loaded the save.
+        // ads, the shop and the tutorial after the game has loaded the save.
         StateController state = Add<StateController>("StateController");
         Add<StatsController>("StatsController");
         Add<MoneyController>("MoneyController");
@@ -84,12 +84,12 @@ public static class Scene
         ParticlesController particles = Add<ParticlesController>("ParticlesController");
         ExplosionController explosion = Add<ExplosionController>("ExplosionController");
         Add<GraphicsController>("GraphicsController");
+        GameController game = Add<GameController>("GameController");
         AdController ads = Add<AdController>("AdController");
         IAPController iap = Add<IAPController>("IAPController");
         Add<GameServicesController>("GameServicesController");
         BuildingModelController models = Add<BuildingModelController>("BuildingModelController");
         Add<CarModelController>("CarModelController");
-        GameController game = Add<GameController>("GameController");
         TutorialController tutorial = Add<TutorialController>("TutorialController");
 
         // The camera looks down on the team's grounds from the south.

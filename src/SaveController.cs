@@ -139,6 +139,9 @@ public class SaveController : MonoBehaviour
         if (QuestController.Instance.questSaveData.currentQuest == null)
             QuestController.Instance.GenerateNewQuest();
         UIController.Instance.UpdateEverything();
+        // Nothing else starts the drive offers of a team that has driven before.
+        if (GameController.Instance.noOfDrives > 0)
+            GameController.Instance.StartNewDriveWait();
 
         DateTime saved;
         if (saveData.DateString != null && DateTime.TryParse(saveData.DateString, null, System.Globalization.DateTimeStyles.RoundtripKind, out saved))
@@ -192,6 +195,8 @@ public class SaveController : MonoBehaviour
         SoundsController.Instance.music.volume = data.music;
         SoundsController.Instance.buildingChangeSound.volume = data.sounds;
         GraphicsController.Instance.Switch30fps(data.fps30);
+        // 30 fps turns the snow off and holds its switch for 0.1 s; the saved choice comes after.
+        GraphicsController.Instance.changingSnow = false;
         GraphicsController.Instance.ShowSnow(data.snow);
         GraphicsController.Instance.ShowShadows(data.shadows);
         LanguageController.Instance.SetLanguage(data.currCulture);
