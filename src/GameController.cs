@@ -796,6 +796,7 @@ public class GameController : MonoBehaviour
         }
         else
         {
+            TicketsController.Instance.NumberOfTicketsLeft--;
             StartCoroutine(GiveRewardFromTickets());
         }
     }

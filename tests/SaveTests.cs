@@ -170,6 +170,7 @@ public class SaveTests : SceneTest
         Assert.Equal(rp + gc.StartRPReward * times, mc.researchPoints);
         Assert.Equal(money + gc.StartMoneyReward * times, mc.money);
         Assert.False(gc.AdFromStart);
+        Assert.Equal(0, TicketsController.Instance.NumberOfTicketsLeft);
         Assert.False(UIController.Instance.EarnedPointsPanel.activeSelf);
         Assert.False(UIController.Instance.LoadingAdPanel.activeSelf);
     }
