@@ -99,7 +99,6 @@ public static class Scene
         cameraObject.AddComponent<UnityStandardAssets.ImageEffects.Twirl>();
         CameraMoveController cam = cameraObject.AddComponent<CameraMoveController>();
         cam.IsCameraUp = true;
-        cam.sourcePosition = cameraObject.transform.position;
         cam.swipeSpeed = -0.1f;
         cam.boundsX = new float[] { -60, 60 };
         cam.boundsY = new float[] { 30, 120 };

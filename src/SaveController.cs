@@ -227,7 +227,7 @@ public class SaveController : MonoBehaviour
             Transform camera = CameraMoveController.Instance.transform;
             camera.position = data.cameraPos;
             camera.eulerAngles = data.cameraRot;
-            CameraMoveController.Instance.sourcePosition = data.cameraPos;
+            CameraMoveController.Instance.SavePosition();
         }
 
         // Money and RP last, after the purchases that add to them were granted again.
