@@ -19,7 +19,6 @@ namespace UnityEngine
         public bool GetBool(string name) { return bools.TryGetValue(name, out bool value) && value; }
         public void SetBool(string name, bool value) { bools[name] = value; }
         public void SetTrigger(string name) { bools[name] = true; }
-        public void ResetTrigger(string name) { bools[name] = false; }
     }
 
     public class Material : Object
@@ -34,7 +33,6 @@ namespace UnityEngine
     {
         Material _material;
 
-        public bool enabled { get; set; } = true;
         /// <summary>This renderer's own material, made on first use.</summary>
         public Material material { get { return _material ?? (_material = new Material { name = name + " (Instance)" }); } set { _material = value; } }
     }

@@ -38,7 +38,6 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return held[button]; }
         public static bool GetMouseButtonDown(int button) { return down.Contains(button); }
         public static bool GetMouseButtonUp(int button) { return up.Contains(button); }
-        public static bool GetKey(KeyCode key) { return keysHeld.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 
         /// <summary>Device: where the pointer is, in screen pixels from the bottom left.</summary>
