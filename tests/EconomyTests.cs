@@ -99,6 +99,7 @@ public class EconomyTests : SceneTest
         Assert.True(models.garages[0].activeSelf);
         Run(1.5f);
         Assert.True(CameraMoveController.Instance.IsCameraUp);
+        Assert.True(SoundsController.Instance.buildingChangeSound.isPlaying);
         Assert.Equal(new[] { false, true, false, false }, models.garages.Select(g => g.activeSelf));
         Assert.True(models.garageLeft.activeSelf);
         Assert.Equal("Garage Lvl 20  Cost 867 RP", UI.BuildingTexts[0].text);

@@ -46,6 +46,9 @@ namespace GooglePlayGames
         public static bool DebugLogEnabled { get; set; }
         public static PlayGamesPlatform Instance { get; private set; }
 
+        /// <summary>Every achievement report, in order.</summary>
+        public readonly List<string> Reported = new List<string>();
+
         /// <summary>Best score reported per leaderboard.</summary>
         public readonly Dictionary<string, long> Scores = new Dictionary<string, long>();
 
@@ -69,6 +72,7 @@ namespace GooglePlayGames
             if (!achievements.TryGetValue(achievementID, out Achievement a))
                 achievements[achievementID] = a = new Achievement { id = achievementID };
             a.percentCompleted = Math.Max(a.percentCompleted, progress);
+            Reported.Add(achievementID);
             callback?.Invoke(user.authenticated);
         }
 
