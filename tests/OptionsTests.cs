@@ -61,11 +61,11 @@ public class OptionsTests : SceneTest
     public void StartsInTheDefaultLanguageWhenSetToWhateverTheDevice()
     {
         Engine.Reset();
-        Scene.Build();
-        LC.startWithDefaultLanguage = true;
-        LC.defaultLanguage = "ko";
-        Engine.StartScene();
-        Engine.Step(Frame);
+        Start(() =>
+        {
+            LC.startWithDefaultLanguage = true;
+            LC.defaultLanguage = "ko";
+        });
         AssertShows("ko");
     }
 

@@ -245,10 +245,7 @@ public class QuestTests : SceneTest
         Box.ClickOther();
         Run(2);
         Quest kept = Q;
-        GameController.Instance.ConfirmReset(false);
-        Run(0.5f);
-        Box.ClickOK();
-        Run(2);
+        ConfirmReset();
         Assert.NotSame(kept, Q);
         Assert.Equal(1, GameController.Instance.noOfResets);
     }

@@ -13,24 +13,13 @@ public class ResetTests : SceneTest
     static LanguageController LC => LanguageController.Instance;
     static ModalPanelController Box => ModalPanelController.Instance;
 
-    static void ConfirmReset(bool resetYear)
-    {
-        G.ConfirmReset(resetYear);
-        Run(0.3f);
-        Box.ClickOK();
-        Run(3);
-    }
-
     /// <summary>
     /// Rebuilds the scene with the offers' waits set in the inspector.
     /// </summary>
     static void Restart(float offerWait)
     {
         Engine.Reset();
-        Scene.Build();
-        G.minRateOfferWait = G.maxRateOfferWait = G.minResetBonusOfferWait = G.maxResetBonusOfferWait = offerWait;
-        Engine.StartScene();
-        Engine.Step(Frame);
+        Start(() => G.minRateOfferWait = G.maxRateOfferWait = G.minResetBonusOfferWait = G.maxResetBonusOfferWait = offerWait);
     }
 
     [Fact]

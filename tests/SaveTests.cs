@@ -69,10 +69,7 @@ public class SaveTests : SceneTest
         IAPController.Instance.ShowBuyOffer();
         ModalPanelController.Instance.ClickOther();
         sc.FWing.Level = 1;
-        gc.ConfirmReset(false);
-        Run(1);
-        ModalPanelController.Instance.ClickOK();
-        Run(5);
+        ConfirmReset();
         Assert.Equal(1, gc.noOfResets);
 
         for (int i = 0; i < 19; i++)

@@ -25,16 +25,29 @@ public abstract class SceneTest : IDisposable
     }
 
     /// <summary>
-    /// Builds the scene and runs its first frame, as the engine does when it loads it.
+    /// Builds the scene, lets the test set inspector values, and runs its first frame, as the
+    /// engine does when it loads it.
     /// </summary>
-    protected static void Start()
+    protected static void Start(Action inspector = null)
     {
         Scene.Build();
+        inspector?.Invoke();
         Engine.StartScene();
         Engine.Step(Frame);
     }
 
     protected static void Run(float seconds) { Engine.Run(seconds, 30); }
+
+    /// <summary>
+    /// Asks for a reset (or the new year) and confirms it in the message box, then lets it run.
+    /// </summary>
+    protected static void ConfirmReset(bool resetYear = false)
+    {
+        GameController.Instance.ConfirmReset(resetYear);
+        Run(0.3f);
+        ModalPanelController.Instance.ClickOK();
+        Run(3);
+    }
 
     /// <summary>
     /// A finger down and up on the screen point over the object (or over a point in space).

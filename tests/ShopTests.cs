@@ -18,14 +18,14 @@ public class ShopTests : SceneTest
     {
         Assert.Empty(Engine.Exceptions);
         Engine.Reset();
-        Scene.Build();
-        AdController ads = UnityEngine.Object.FindObjectOfType<AdController>();
-        ads.longWait = longWait;
-        ads.shortWait = shortWait;
-        IAPController iap = UnityEngine.Object.FindObjectOfType<IAPController>();
-        iap.SlideOfferWaitMin = iap.SlideOfferWaitMax = offerWait;
-        Engine.StartScene();
-        Engine.Step(Frame);
+        Start(() =>
+        {
+            AdController ads = UnityEngine.Object.FindObjectOfType<AdController>();
+            ads.longWait = longWait;
+            ads.shortWait = shortWait;
+            IAPController iap = UnityEngine.Object.FindObjectOfType<IAPController>();
+            iap.SlideOfferWaitMin = iap.SlideOfferWaitMax = offerWait;
+        });
     }
 
     /// <summary>
@@ -64,14 +64,6 @@ public class ShopTests : SceneTest
                     Iap.BuyMoney((int)product);
                 break;
         }
-    }
-
-    static void ConfirmReset()
-    {
-        GameController.Instance.ConfirmReset(false);
-        Run(1);
-        ModalPanelController.Instance.ClickOK();
-        Run(5);
     }
 
     [Fact]
