@@ -94,6 +94,8 @@ public class AdController : MonoBehaviour, IRewardedVideoAdListener
     {
         canceledAd = true;
         waitingForAd = false;
+        showingAdOffer = false;
+        UIController.Instance.SlideAdOffer(false);
         // Cancelling sets canceledAd, so the next wait is the long one; WaitForAd clears the flag
         // after that wait.
         WaitForNewAd();
@@ -158,12 +160,14 @@ public class AdController : MonoBehaviour, IRewardedVideoAdListener
         else
         {
             TicketsController.Instance.NumberOfTicketsLeft--;
+            waitingForAd = false;
             GiveReward();
         }
 
         // Counts ticket redemptions as well, which moves the every-fifth long wait.
         noOfAdsShown++;
         showingAdOffer = false;
+        UIController.Instance.SlideAdOffer(false);
     }
 
     IEnumerator ShowVideoAdCoroutine()

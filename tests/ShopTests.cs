@@ -29,15 +29,31 @@ public class ShopTests : SceneTest
     }
 
     /// <summary>
-    /// Seconds until the video offer slides in; it is then slid out as its buttons do.
+    /// Seconds until the video offer slides in.
     /// </summary>
     static float NextOffer()
     {
         float start = Time.time;
         while (!UIController.Instance.AdOffer.activeSelf && Time.time - start < 60)
             Engine.Step(Frame);
-        UIController.Instance.SlideAdOffer(false);
         return Time.time - start;
+    }
+
+    /// <summary>
+    /// Drives a race paid for with money and plays until the car is home, pressing the tutorial's
+    /// Next and checking each frame.
+    /// </summary>
+    static void DriveHome(Action eachFrame = null)
+    {
+        GameController gc = GameController.Instance;
+        MoneyController.Instance.money = 1e4;
+        gc.Drive();
+        while (gc.noOfDrives == 0 || gc.gameState != GameState.None)
+        {
+            Engine.Step(Frame);
+            TutorialPanelController.Instance.Next();
+            eachFrame?.Invoke();
+        }
     }
 
     /// <summary>
@@ -69,13 +85,17 @@ public class ShopTests : SceneTest
     [Fact]
     public void VideoOfferWaitsLongOnFirstStartHalfLaterInItLongAfterACancelShortOnALaterStart()
     {
-        Restart(6, 2, 600);
-        Assert.InRange(NextOffer(), 5.99f, 6.05f);
+        Restart(40, 2, 600);
+        Assert.InRange(NextOffer(), 39.99f, 40.05f);
         Assert.NotEqual("", UIController.Instance.AdRewardText.text);
         AdController.Instance.ShowVideoAd();
-        Assert.InRange(NextOffer(), 2.99f, 3.05f);
+        Assert.InRange(NextOffer(), 19.99f, 20.05f);
+        float cancelled = Time.time;
         AdController.Instance.CancelAd();
-        Assert.InRange(NextOffer(), 5.99f, 6.05f);
+        Assert.False(UIController.Instance.AdOffer.activeSelf);
+        DriveHome(() => Assert.False(UIController.Instance.AdOffer.activeSelf));
+        NextOffer();
+        Assert.InRange(Time.time - cancelled, 39.99f, 40.05f);
 
         Engine.SendApplicationPause(true);
         Restart(6, 2, 600);
@@ -88,16 +108,12 @@ public class ShopTests : SceneTest
         Restart(6, 2, 2);
         GameController gc = GameController.Instance;
         UIController ui = UIController.Instance;
-        MoneyController.Instance.money = 1e4;
-        gc.Drive();
-        while (gc.noOfDrives == 0 || gc.gameState != GameState.None)
+        DriveHome(() =>
         {
-            Engine.Step(Frame);
-            TutorialPanelController.Instance.Next();
             bool racing = gc.gameState >= GameState.DriveToRace && gc.gameState <= GameState.Race;
             Assert.False(racing && ui.BuyOffer.activeSelf);
             Assert.False((racing || gc.gameState == GameState.DriveFromRace) && ui.AdOffer.activeSelf);
-        }
+        });
         Assert.True(Time.time > 20);
         Assert.True(ui.AdOffer.activeSelf);
         Assert.True(ui.BuyOffer.activeSelf);
@@ -128,6 +144,7 @@ public class ShopTests : SceneTest
         Assert.Equal(tickets == 0, GameAnalytics.RecordedEvents.Contains("Resource:Source:RP:" + (float)reward + ":adReward:offeredAd"));
         Assert.Equal(1f, Time.timeScale);
         Assert.False(SoundsController.Instance.music.mute);
+        Assert.InRange(NextOffer(), 0.49f, 0.55f);
     }
 
     [Theory]
@@ -258,9 +275,13 @@ public class ShopTests : SceneTest
     [Fact]
     public void BuyOfferModalFirstOffersTheBundleItsOkButtonBuysAndTheOtherSetsTheCartBackToShop()
     {
+        Restart(600, 600, 1);
+        Run(3.6f);
+        Assert.True(UIController.Instance.BuyOffer.activeSelf);
         ModalPanelController modal = ModalPanelController.Instance;
         Store.AnswerPaidForTests(true);
         Iap.ShowBuyOffer();
+        Assert.False(UIController.Instance.BuyOffer.activeSelf);
         Assert.True(modal.modalPanelObject.activeSelf);
         Assert.Equal(string.Format(LanguageController.Instance.SHOP_PANEL_BUY, Iap.UltimateBundleOfferCost), modal.okButtonText.text);
         Assert.Equal(CartType.SlideOutOffer, PluginsController.Instance.CartType);
@@ -360,8 +381,10 @@ public class ShopTests : SceneTest
     public void AnalyticsRecordsProgressCurrencyAndThePurchasesCart()
     {
         Store.AnswerPaidForTests(true);
-        Buy(ProductID.smallMoney);
         Run(1);
+        Iap.ShowBuyOffer();
+        ModalPanelController.Instance.ClickOK();
+        Buy(ProductID.smallMoney);
         Assert.Contains("Design:BOUGHT_smallMoney_FROM_Shop", GameAnalytics.RecordedEvents);
         Assert.Contains("Resource:Source:Money:3600000:purchase:boughtMoney", GameAnalytics.RecordedEvents);
         Assert.Contains("Design:NT_1_GREETINGS", GameAnalytics.RecordedEvents);
