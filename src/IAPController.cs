@@ -469,6 +469,7 @@ public class IAPController : MonoBehaviour
 
 		shownFirstOffer = true;
 		ShowingBuyOffer = false;
+		UIController.Instance.SlideBuyOffer(false);
     }
 
     public void CalculateMoneyToBuy()

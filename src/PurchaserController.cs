@@ -21,13 +21,15 @@ public class PurchaserController : MonoBehaviour
     {
         Store.Purchase(product.ToString(), paid =>
         {
-            if (!paid)
+            if (paid)
             {
-                IAPController.Instance.buying = false;
-                return;
+                PluginsController.Instance.LogProgress("BOUGHT_" + product + "_FROM_" + PluginsController.Instance.CartType);
+                Give(product);
             }
-            PluginsController.Instance.LogProgress("BOUGHT_" + product + "_FROM_" + PluginsController.Instance.CartType);
-            Give(product);
+            else
+                IAPController.Instance.buying = false;
+            // The next purchase comes from the shop unless an offer sets its cart again.
+            PluginsController.Instance.CartType = CartType.Shop;
         });
     }
 
