@@ -847,6 +847,7 @@ public class GameController : MonoBehaviour
         noOfDaysInARow = 1;
 
         OfferingDrive = false;
+        driveCoroutine = null;
 
         // After a reset, drive offers use the full wait range.
         showedFirstOffer = true;
@@ -927,6 +928,7 @@ public class GameController : MonoBehaviour
         UIController.Instance.SlideBuyOffer(false);
         UIController.Instance.SlideDriveOffer(false);
         UIController.Instance.SlideRateOffer(false);
+        UIController.Instance.SlideResetBonusOfferOut(false);
         QuestUIController.Instance.ShowNotification(false);
 
         yield return null;

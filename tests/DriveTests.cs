@@ -102,6 +102,13 @@ public class DriveTests : SceneTest
         StateController.Instance.Office.Buy();
         Run(31);
         Assert.Equal(3, shown);
+
+        StateController.Instance.Office.Buy();
+        ConfirmReset();
+        AppStore.Store.AnswerPaidForTests(true);
+        IAPController.Instance.BuyDynoAndPaint();
+        Run(121);
+        Assert.Equal(4, shown);
     }
 
     [Theory]

@@ -106,6 +106,9 @@ public class ResetTests : SceneTest
         Assert.True(Time.time > 15);
         Run(0.1f);
         Assert.True(UI.RateOffer.activeSelf && UI.ResetBonusOffer.activeSelf);
+
+        ConfirmReset(false);
+        Assert.False(UI.ResetBonusOffer.activeSelf);
     }
 
     [Fact]
