@@ -132,6 +132,12 @@ public class SaveController : MonoBehaviour
             saveData = JsonUtility.FromJson<SaveClass>(File.ReadAllText(FilePath));
             Apply(saveData);
         }
+        // The graphics options come from the save, or from a new game's SaveClass.
+        GraphicsController.Instance.Switch30fps(saveData.fps30);
+        // 30 fps turns the snow off and holds its switch for 0.1 s; the saved choice comes after.
+        GraphicsController.Instance.changingSnow = false;
+        GraphicsController.Instance.ShowSnow(saveData.snow);
+        GraphicsController.Instance.ShowShadows(saveData.shadows);
         stats.Stats.noOfGameStarts++;
         loadedEverything = true;
 
@@ -194,11 +200,6 @@ public class SaveController : MonoBehaviour
 
         SoundsController.Instance.music.volume = data.music;
         SoundsController.Instance.buildingChangeSound.volume = data.sounds;
-        GraphicsController.Instance.Switch30fps(data.fps30);
-        // 30 fps turns the snow off and holds its switch for 0.1 s; the saved choice comes after.
-        GraphicsController.Instance.changingSnow = false;
-        GraphicsController.Instance.ShowSnow(data.snow);
-        GraphicsController.Instance.ShowShadows(data.shadows);
         LanguageController.Instance.SetLanguage(data.currCulture);
 
         // The purchase setters grant their products again, after the saved levels.

@@ -88,14 +88,27 @@ public class OptionsTests : SceneTest
     }
 
     [Fact]
-    public void ThirtyFpsTurnsShadowsAndSnowOffAtThreeQuartersResolutionAndSixtyRestoresIt()
+    public void NewGameStartsWithItsOptionsAndThirtyFpsTurnsShadowsAndSnowOffAtThreeQuartersResolutionAndSixtyRestoresIt()
     {
         GraphicsController g = GraphicsController.Instance;
+        int width = Screen.currentResolution.width, height = Screen.currentResolution.height;
+        for (int start = 0; start < 2; start++)
+        {
+            Assert.Equal((true, true, 30), (g.fps30, g.FPS30Option.isOn, Application.targetFrameRate));
+            Assert.Equal((true, true, false, false, 0f), (g.Snow.activeSelf, g.SnowOption.isOn, g.showShadows, g.ShadowsOption.isOn, QualitySettings.shadowDistance));
+            Assert.Equal(((int)(width * 0.75f), (int)(height * 0.75f)), (Screen.width, Screen.height));
+            Engine.SendApplicationPause(true);
+            Engine.Reset();
+            Start();
+            g = GraphicsController.Instance;
+        }
+
+        g.Toggle60fps();
+        Assert.Equal((false, 60), (g.fps30, Application.targetFrameRate));
+        Assert.Equal((width, height), (Screen.width, Screen.height));
         g.ShowShadows(true);
-        g.ShowSnow(true);
         Run(0.2f);
-        Assert.Equal((true, 2000f, true, true), (g.ShadowsOption.isOn, QualitySettings.shadowDistance, g.Snow.activeSelf, g.SnowOption.isOn));
-        int width = Screen.width, height = Screen.height;
+        Assert.Equal((true, 2000f, true), (g.ShadowsOption.isOn, QualitySettings.shadowDistance, g.Snow.activeSelf));
 
         g.Toggle60fps();
         Assert.Equal((true, true, 30), (g.fps30, g.FPS30Option.isOn, Application.targetFrameRate));
@@ -106,7 +119,7 @@ public class OptionsTests : SceneTest
 
         g.Toggle60fps();
         Assert.Equal((false, 60), (g.fps30, Application.targetFrameRate));
-        Assert.Equal((Screen.currentResolution.width, Screen.currentResolution.height), (Screen.width, Screen.height));
+        Assert.Equal((width, height), (Screen.width, Screen.height));
     }
 
     [Fact]

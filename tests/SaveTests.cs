@@ -90,9 +90,9 @@ public class SaveTests : SceneTest
         UIController.Instance.RateGame(true);
         SoundsController.Instance.music.volume = 0.5f;
         SoundsController.Instance.buildingChangeSound.volume = 0.25f;
-        GraphicsController.Instance.Switch30fps(true);
+        GraphicsController.Instance.Toggle60fps();
         Run(1);
-        GraphicsController.Instance.ShowSnow(true);
+        GraphicsController.Instance.ShowSnow(false);
         GraphicsController.Instance.ShowShadows(true);
         CameraMoveController.Instance.transform.position = new Vector3(10, 60, -50);
         CameraMoveController.Instance.transform.eulerAngles = new Vector3(30, 0, 0);

@@ -104,6 +104,8 @@ namespace UnityEngine
             Input.EndFrame();
             Input.Release();
             Application.targetFrameRate = -1;
+            // A new process starts at the display's own size.
+            Screen.SetResolution(Screen.currentResolution.width, Screen.currentResolution.height, true);
             // The game's static fields start again as in a new process; its static events would
             // otherwise still call into the destroyed scene.
             Assembly stubs = typeof(Engine).Assembly;
