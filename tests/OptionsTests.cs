@@ -138,8 +138,11 @@ public class OptionsTests : SceneTest
         Run(5);
         Assert.Equal(500, PlayGamesPlatform.Instance.Scores["LEADERBOARD_ID_TOTAL_RP_CUBE_ROOT"]);
         Assert.Equal(200, PlayGamesPlatform.Instance.Scores["LEADERBOARD_ID_TOTAL_EARNINGS_CUBE_ROOT"]);
-        GameController.Instance.trackRecord = 12.5f;
-        Services.ReportTimeScore();
+        foreach (float lap in new[] { 13f, 12.5f })
+        {
+            GameController.Instance.trackRecord = lap;
+            Services.ReportTimeScore();
+        }
         Assert.Equal(12500, PlayGamesPlatform.Instance.Scores["LEADERBOARD_ID_FAST"]);
     }
 

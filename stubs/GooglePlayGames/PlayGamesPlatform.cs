@@ -49,7 +49,7 @@ namespace GooglePlayGames
         /// <summary>Every achievement report, in order.</summary>
         public readonly List<string> Reported = new List<string>();
 
-        /// <summary>Best score reported per leaderboard.</summary>
+        /// <summary>Last score reported per leaderboard.</summary>
         public readonly Dictionary<string, long> Scores = new Dictionary<string, long>();
 
         public static void InitializeInstance(BasicApi.PlayGamesClientConfiguration configuration)
@@ -78,8 +78,7 @@ namespace GooglePlayGames
 
         public void ReportScore(long score, string board, Action<bool> callback)
         {
-            if (!Scores.TryGetValue(board, out long best) || score > best)
-                Scores[board] = score;
+            Scores[board] = score;
             callback?.Invoke(user.authenticated);
         }
 
