@@ -63,7 +63,8 @@ public class TutorialController : MonoBehaviour {
 		GameController.Instance.OnDriveEnded += OnDriveEnded;
 
 		yield return new WaitForSeconds(.5f);
-		ShowTutorialStep();
+		if (IsTutorialOn)
+			ShowTutorialStep();
 	}
 
 	/// <summary>

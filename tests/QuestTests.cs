@@ -42,6 +42,17 @@ public class QuestTests : SceneTest
         }
     }
 
+    /// <summary>
+    /// Saves as the app leaves and starts the game again on the save.
+    /// </summary>
+    static void Restart()
+    {
+        Engine.SendApplicationPause(true);
+        Engine.Reset();
+        Start();
+        Run(2);
+    }
+
     static void Drive()
     {
         M.money += GameController.Instance.DriveCost;
@@ -222,6 +233,10 @@ public class QuestTests : SceneTest
         Run(2);
         Assert.Equal(places[counter - 5], cam.transform.position);
         Assert.True(Text.activeSelf);
+
+        Restart();
+        Assert.Equal(step, Step);
+        Assert.True(Text.activeSelf);
     }
 
     [Fact]
@@ -248,6 +263,9 @@ public class QuestTests : SceneTest
         ConfirmReset();
         Assert.NotSame(kept, Q);
         Assert.Equal(1, GameController.Instance.noOfResets);
+
+        Restart();
+        Assert.False(Text.activeSelf);
     }
 
     [Theory]
