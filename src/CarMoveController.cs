@@ -35,12 +35,16 @@ public class CarMoveController : MonoBehaviour
     private bool arrived = true;
     private bool rotating;
     private Quaternion rotationBeforeTurntable;
+    private float raceDistance;
 
     public ActivePath activePath
     {
         get { return _activePath; }
         set
         {
+            // Leaving the race path keeps the distance reached on it until the next race.
+            if (_activePath == ActivePath.RacePath)
+                raceDistance = GetRaceDistance();
             _activePath = value;
             waypoint = 0;
             arrived = false;
@@ -125,12 +129,14 @@ public class CarMoveController : MonoBehaviour
     }
 
     /// <summary>
-    /// How far along the race path the car is.
+    /// How far along the race path the car is, or got in the last race.
     /// </summary>
     public float GetRaceDistance()
     {
         Transform path = GameController.Instance.racePath.transform;
-        if (activePath != ActivePath.RacePath || waypoint == 0)
+        if (activePath != ActivePath.RacePath)
+            return raceDistance;
+        if (waypoint == 0)
             return 0;
         float distance = 0;
         for (int i = 1; i < waypoint && i < path.childCount; i++)

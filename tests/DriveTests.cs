@@ -208,6 +208,9 @@ public class DriveTests : SceneTest
             Assert.Equal(drive != 1, G.ghostCarPositions == G.recordedCarPositions);
             Assert.Equal(G.trackRecord, G.ghostCarPositions.Keys.Max(), 0.2);
         }
+        Transform path = G.racePath.transform;
+        float lap = Enumerable.Range(1, path.childCount - 1).Sum(i => Vector3.Distance(path.GetChild(i - 1).position, path.GetChild(i).position));
+        Assert.Equal(lap, G.recordedCarPositions[G.recordedCarPositions.Keys.Max()], 0.01);
     }
 
     [Fact]
