@@ -97,9 +97,7 @@ public class OptionsTests : SceneTest
             Assert.Equal((true, true, 30), (g.fps30, g.FPS30Option.isOn, Application.targetFrameRate));
             Assert.Equal((true, true, false, false, 0f), (g.Snow.activeSelf, g.SnowOption.isOn, g.showShadows, g.ShadowsOption.isOn, QualitySettings.shadowDistance));
             Assert.Equal(((int)(width * 0.75f), (int)(height * 0.75f)), (Screen.width, Screen.height));
-            Engine.SendApplicationPause(true);
-            Engine.Reset();
-            Start();
+            StartAgain();
             g = GraphicsController.Instance;
         }
 

@@ -42,17 +42,6 @@ public class QuestTests : SceneTest
         }
     }
 
-    /// <summary>
-    /// Saves as the app leaves and starts the game again on the save.
-    /// </summary>
-    static void Restart()
-    {
-        Engine.SendApplicationPause(true);
-        Engine.Reset();
-        Start();
-        Run(2);
-    }
-
     static void Drive()
     {
         M.money += GameController.Instance.DriveCost;
@@ -234,7 +223,8 @@ public class QuestTests : SceneTest
         Assert.Equal(places[counter - 5], cam.transform.position);
         Assert.True(Text.activeSelf);
 
-        Restart();
+        StartAgain();
+        Run(2);
         Assert.Equal(step, Step);
         Assert.True(Text.activeSelf);
     }
@@ -264,7 +254,8 @@ public class QuestTests : SceneTest
         Assert.NotSame(kept, Q);
         Assert.Equal(1, GameController.Instance.noOfResets);
 
-        Restart();
+        StartAgain();
+        Run(2);
         Assert.False(Text.activeSelf);
     }
 

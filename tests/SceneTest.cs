@@ -36,6 +36,17 @@ public abstract class SceneTest : IDisposable
         Engine.Step(Frame);
     }
 
+    /// <summary>
+    /// Saves as the app leaves and starts the game again on the save, as a new process would.
+    /// </summary>
+    protected static void StartAgain()
+    {
+        Engine.SendApplicationPause(true);
+        Assert.Empty(Engine.Exceptions);
+        Engine.Reset();
+        Start();
+    }
+
     protected static void Run(float seconds) { Engine.Run(seconds, 30); }
 
     /// <summary>
