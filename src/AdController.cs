@@ -62,7 +62,7 @@ public class AdController : MonoBehaviour, IRewardedVideoAdListener
         Appodeal.setTabletBanners(true);
         // Rewarded video and banner are initialised together. Callbacks are registered afterwards,
         // before any offer can appear.
-        Appodeal.initialize(appKey, Appodeal.REWARDED_VIDEO | Appodeal.BANNER_VIEW);
+        Appodeal.initialize(appKey, Appodeal.REWARDED_VIDEO | Appodeal.BANNER);
         Appodeal.setRewardedVideoCallbacks(this);
         StartCoroutine(AdBannerCountdown());
         WaitForNewAd();

@@ -1,6 +1,7 @@
 // Stand-in for the Appodeal ad network plug-in. No ads are fetched or shown: after initialize a
 // rewarded video counts as loaded; showing it calls the listener's shown, finished and closed
-// callbacks in that order and loads the next one; a banner is only marked shown or hidden.
+// callbacks in that order and loads the next one; a banner is only marked shown or hidden. A
+// bottom or top banner is of the BANNER type; BANNER_VIEW is an ad type of its own.
 using AppodealAds.Unity.Common;
 
 namespace AppodealAds.Unity.Common
@@ -24,7 +25,8 @@ namespace AppodealAds.Unity.Api
         public const int BANNER_TOP = 16;
         public const int BANNER_VIEW = 64;
         public const int REWARDED_VIDEO = 128;
-        const int ANY_BANNER = BANNER | BANNER_BOTTOM | BANNER_TOP | BANNER_VIEW;
+        const int BANNER_PLACES = BANNER | BANNER_BOTTOM | BANNER_TOP;
+        const int ANY_BANNER = BANNER_PLACES | BANNER_VIEW;
 
         static int initializedTypes;
         static bool videoLoaded;
@@ -63,7 +65,9 @@ namespace AppodealAds.Unity.Api
         {
             if ((adTypes & REWARDED_VIDEO) != 0)
                 return videoLoaded;
-            return (adTypes & ANY_BANNER) != 0 && (initializedTypes & ANY_BANNER) != 0;
+            if ((adTypes & BANNER_PLACES) != 0)
+                return (initializedTypes & BANNER) != 0;
+            return (adTypes & BANNER_VIEW) != 0 && (initializedTypes & BANNER_VIEW) != 0;
         }
 
         public static bool show(int adTypes)
