@@ -84,8 +84,8 @@ public class BuildingModelController : MonoBehaviour
 			if(!custom)
 				modelChanging = true;
 			
-			// Shop and unknown types keep this one-slot array whose element is null.
-			GameObject[] buildings = new GameObject[1];
+			// Shop and unknown types keep this empty array, so no model is swapped.
+			GameObject[] buildings = new GameObject[0];
 
 			switch (building.Type)
 			{
