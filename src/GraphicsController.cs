@@ -111,8 +111,8 @@ public class GraphicsController : MonoBehaviour
 				// at the full size.
 				if (!decreasedResolution)
 				{
-					// The saved size is restored when 30 fps mode is turned off.
-					prevResolution = Screen.currentResolution;
+					// The game's size is saved and restored when 30 fps mode is turned off.
+					prevResolution = new Resolution { width = Screen.width, height = Screen.height };
 					Screen.SetResolution((int)(Screen.width * 0.75f), (int)(Screen.height * 0.75f), true);
 					Debug.Log("Decreased");
 					decreasedResolution = true;

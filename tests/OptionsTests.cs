@@ -118,6 +118,12 @@ public class OptionsTests : SceneTest
         g.Toggle60fps();
         Assert.Equal((false, 60), (g.fps30, Application.targetFrameRate));
         Assert.Equal((width, height), (Screen.width, Screen.height));
+
+        Screen.SetResolution(720, 1280, false);
+        g.Toggle60fps();
+        Assert.Equal((540, 960), (Screen.width, Screen.height));
+        g.Toggle60fps();
+        Assert.Equal((720, 1280), (Screen.width, Screen.height));
     }
 
     [Fact]
