@@ -514,8 +514,7 @@ public class TutorialController : MonoBehaviour {
 					} else {
 						CameraMoveController.Instance.SetOfficeCameraPosition();
 					}
-				} else if (QuestController.Instance.questSaveData.currentQuest.goalType == QuestGoalType.VisitShop &&
-				           !ClickHandle.IsInBuilding(Buildings.Shop)) {
+				} else if (QuestController.Instance.questSaveData.currentQuest.goalType == QuestGoalType.VisitShop) {
 					if (!ClickHandle.IsInBuilding(Buildings.Shop)) {
 						if (CameraMoveController.Instance.IsCameraDown) {
 							SetActionOnCameraUp(CameraMoveController.Instance.SetShopCameraPosition);
