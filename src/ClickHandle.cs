@@ -171,12 +171,14 @@ public class ClickHandle : MonoBehaviour
       if ((UnityEngine.Object) g == (UnityEngine.Object) null || (UnityEngine.Object) g == (UnityEngine.Object) CarMoveController.Instance.gameObject)
       {
         if (CameraMoveController.Instance.IsCameraDown && GameController.Instance.gameState != GameState.Race && GameController.Instance.gameState != GameState.DriveToRace)
+        {
           CameraMoveController.Instance.GoUp();
+          // Stopping by name does not stop a coroutine started from an IEnumerator; the fadingOut
+          // flag keeps a repeated fade from running and ends a fade the other way.
+          this.StopCoroutine("Fade");
+          this.StartCoroutine(this.Fade(false));
+        }
       }
-      // Stopping by name does not stop a coroutine started from an IEnumerator; the fadingOut flag
-      // is what keeps a repeated fade from running.
-      this.StopCoroutine("Fade");
-      this.StartCoroutine(this.Fade(false));
     }
     // Entering a building needs a tap on this one with the camera fully up and no race under way.
     if (!((UnityEngine.Object) g == (UnityEngine.Object) ((Component) this).gameObject) || !CameraMoveController.Instance.IsCameraUp || (GameController.Instance.gameState == GameState.DriveToRace || GameController.Instance.gameState == GameState.Race))
@@ -202,13 +204,13 @@ public class ClickHandle : MonoBehaviour
 
   private IEnumerator Fade(bool fadeOut)
   {
-    // Exits if the fade already goes the same way.
+    // Exits if the fade already goes the same way; a later fade the other way ends this one.
     if (this.objectsMaterialToFade == null || this.fadingOut == fadeOut)
       yield break;
     this.fadingOut = fadeOut;
     float target = fadeOut ? this.alpha : 1f;
     // Stops within 0.01 of target, checked on the first material only.
-    while (Math.Abs(target - this.objectsMaterialToFade[0].GetFloat("_Opacity")) > 0.01f)
+    while (this.fadingOut == fadeOut && Math.Abs(target - this.objectsMaterialToFade[0].GetFloat("_Opacity")) > 0.01f)
     {
       foreach (Material material in this.objectsMaterialToFade)
         material.SetFloat("_Opacity", Mathf.Lerp(material.GetFloat("_Opacity"), target, Time.deltaTime * this.fadeDuration * 8f));

@@ -144,6 +144,27 @@ public class CameraTests : SceneTest
     }
 
     [Fact]
+    public void TheRoofStaysFadedInsideAndFadesBackFullyOnLeavingEvenBeforeItsFadeEnded()
+    {
+        ClickHandle garage = Enter(Buildings.Garage);
+        Material roof = garage.objectsToFade[0].GetComponent<MeshRenderer>().material;
+        Tap(Building(Buildings.Shop).gameObject);
+        Run(1);
+        Assert.True(Cam.IsCameraDown);
+        Assert.Equal(0.1f, roof.GetFloat("_Opacity"), 1);
+        Sky();
+        Run(1);
+
+        garage.fadeDuration = 0.1f;
+        Enter(Buildings.Garage);
+        Assert.True(Cam.IsCameraDown);
+        Assert.True(roof.GetFloat("_Opacity") > 0.2f);
+        Sky();
+        Run(6);
+        Assert.Equal(1, roof.GetFloat("_Opacity"), 1);
+    }
+
+    [Fact]
     public void BuildingPanelsToggleAgainstTheirSiblings()
     {
         List<Animator> slid = new List<Animator>();
