@@ -330,8 +330,9 @@ public class GameController : MonoBehaviour
             var prevTarget = new KeyValuePair<float, float>(0, 0);
             // FirstOrDefault yields the (0, 0) pair when no key is later than driveElapsed.
             var target = ghostCarPositions.FirstOrDefault(kv => kv.Key > driveElapsed);
-            // Runs until the race time passes the last recorded time; the ghost is then hidden.
-            while (driveElapsed < ghostCarPositions.Last().Key)
+            // Runs until the race time passes the last recorded time or the race ends; the ghost is
+            // then hidden.
+            while (gameState == GameState.Race && driveElapsed < ghostCarPositions.Last().Key)
             {
                 if(target.Key <= driveElapsed)
                 {
