@@ -388,8 +388,8 @@ public class GameController : MonoBehaviour
             success = true;
             AnimationController.Instance.SetScoreTextAnimationValues(false, true);
             PluginsController.Instance.LogProgress("DRIVE_SUCCESSFUL");
-            noOfSuccessfulDrives++;
             currentDriveScore = DriveGoal;
+            noOfSuccessfulDrives++;
         }
         else
         {
