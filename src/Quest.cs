@@ -37,8 +37,8 @@ public class Quest
   {
     get
     {
-      // A zero-span goal counts as complete to avoid dividing by zero.
-      if (this.progressiveGoal == 0)
+      // A zero or negative span goal counts as complete.
+      if (this.progressiveGoal <= 0)
         return 100.0;
       // Progress relative to the start, e.g. goal 50, start 10, progress 20 gives floor(20/40*100)
       // = 50.
