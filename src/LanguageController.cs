@@ -716,9 +716,7 @@ public class LanguageController : MonoBehaviour {
         HELPUI_FTIRES = thisLanguageManager.GetTextValue("HelpUI.FTires").Trim();
         HELPUI_FSUS = thisLanguageManager.GetTextValue("HelpUI.FSus").Trim();
         HELPUI_RSUS = thisLanguageManager.GetTextValue("HelpUI.RSus").Trim();
-        // This value is the only one stored without Trim, so any surrounding whitespace from the
-        // language file is kept.
-        HELPUI_RTIRES = thisLanguageManager.GetTextValue("HelpUI.RTires");
+        HELPUI_RTIRES = thisLanguageManager.GetTextValue("HelpUI.RTires").Trim();
         HELPUI_FWING = thisLanguageManager.GetTextValue("HelpUI.FWing").Trim();
         HELPUI_RWING = thisLanguageManager.GetTextValue("HelpUI.RWing").Trim();
         HELPUI_AERODYNAMICS = thisLanguageManager.GetTextValue("HelpUI.Aerodynamics").Trim();
