@@ -155,7 +155,7 @@ public class GameServicesController : MonoBehaviour
 	{
 		// Cube root keeps huge idle totals inside a long score, e.g. 1e18 RP reports 1,000,000.
 		// Totals beyond float range are clamped to float.MaxValue before the float cast.
-		float cubeRootRP = Mathf.Pow(StatsController.Instance.Stats.totalRPEarned > float.MaxValue ? float.MaxValue : (float)StatsController.Instance.Stats.totalRPEarned, 1 / 3f);
+		float cubeRootRP = Mathf.Pow((float)System.Math.Min(StatsController.Instance.Stats.totalRPEarned, float.MaxValue), 1 / 3f);
 		if (authenticated)
 		{
 			Social.ReportScore((long)cubeRootRP, "LEADERBOARD_ID_TOTAL_RP_CUBE_ROOT", (bool success) =>
@@ -169,7 +169,7 @@ public class GameServicesController : MonoBehaviour
 
 	public void ReportMoneyScore()
 	{
-		float cubeRootMoney = Mathf.Pow(StatsController.Instance.Stats.totalMoneyEarned > float.MaxValue ? float.MaxValue : (float)StatsController.Instance.Stats.totalMoneyEarned, 1 / 3f);
+		float cubeRootMoney = Mathf.Pow((float)System.Math.Min(StatsController.Instance.Stats.totalMoneyEarned, float.MaxValue), 1 / 3f);
 		if (authenticated)
 		{
 			Social.ReportScore((long)cubeRootMoney, "LEADERBOARD_ID_TOTAL_EARNINGS_CUBE_ROOT", (bool success) =>
