@@ -97,11 +97,10 @@ public class Part
     get
     {
       // Only bought staff give a bonus; unbought ones return 1 and leave the product unchanged.
-      System.Collections.Generic.IEnumerable<Person> source = Enumerable.Where<Person>((System.Collections.Generic.IEnumerable<Person>) StateController.Instance.AllPeople, (Func<Person, bool>) (p => (int) p.PartToUpgrade == (int) this.Type));
-      double num = 1.0;
-      foreach (Person person in (System.Collections.Generic.IEnumerable<Person>) source)
-        num *= (double) person.CurrentBonus;
-      return num * GameController.Instance.resetBonus * (double) StateController.Instance.WindTunnel.multiplier * (double) IAPController.Instance.EarningsBonus;
+      double multiplier = 1.0;
+      foreach (Person person in StateController.Instance.AllPeople.Where(p => p.PartToUpgrade == this.Type))
+        multiplier *= person.CurrentBonus;
+      return multiplier * GameController.Instance.resetBonus * StateController.Instance.WindTunnel.multiplier * IAPController.Instance.EarningsBonus;
     }
   }
 
@@ -213,9 +212,9 @@ public class Part
   {
     get
     {
-      Part[] array1 = Enumerable.ToArray<Part>(Enumerable.Where<Part>(Enumerable.Where<Part>((System.Collections.Generic.IEnumerable<Part>) StateController.Instance.AllCarParts, (Func<Part, bool>) (cp => (int) cp.Type < (int) this.Type)), (Func<Part, bool>) (cp => cp.Level > 0)));
-      Part[] array2 = Enumerable.ToArray<Part>(Enumerable.Where<Part>((System.Collections.Generic.IEnumerable<Part>) StateController.Instance.AllCarParts, (Func<Part, bool>) (cp => (int) cp.Type < (int) this.Type)));
-      return array1.Length == array2.Length;
+      Part[] boughtEarlierParts = StateController.Instance.AllCarParts.Where(cp => cp.Type < this.Type).Where(cp => cp.Level > 0).ToArray();
+      Part[] earlierParts = StateController.Instance.AllCarParts.Where(cp => cp.Type < this.Type).ToArray();
+      return boughtEarlierParts.Length == earlierParts.Length;
     }
   }
 

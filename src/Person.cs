@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 
 /// <summary>
@@ -45,7 +44,7 @@ public class Person
       if (SaveController.Instance.loadedEverything && !this.bought)
       {
         // Assumes every PartToUpgrade has a matching part; otherwise part is null and this throws.
-        Part part = Enumerable.FirstOrDefault<Part>(Enumerable.Where<Part>((System.Collections.Generic.IEnumerable<Part>) StateController.Instance.AllCarParts, (Func<Part, bool>) (p => p.Type == this.PartToUpgrade)));
+        Part part = StateController.Instance.AllCarParts.Where(p => p.Type == this.PartToUpgrade).FirstOrDefault();
         if (part.Level >= this.LvlThreshold)
           return true;
       }

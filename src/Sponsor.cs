@@ -86,9 +86,9 @@ public class Sponsor
     get
     {
       // Visible only once every sponsor with a lower ID has at least one level.
-      Sponsor[] array1 = Enumerable.ToArray<Sponsor>(Enumerable.Where<Sponsor>(Enumerable.Where<Sponsor>((System.Collections.Generic.IEnumerable<Sponsor>) StateController.Instance.AllSponsors, (Func<Sponsor, bool>) (s => s.ID < this.ID)), (Func<Sponsor, bool>) (s => s.Level > 0)));
-      Sponsor[] array2 = Enumerable.ToArray<Sponsor>(Enumerable.Where<Sponsor>((System.Collections.Generic.IEnumerable<Sponsor>) StateController.Instance.AllSponsors, (Func<Sponsor, bool>) (s => s.ID < this.ID)));
-      return array1.Length == array2.Length;
+      Sponsor[] boughtEarlierSponsors = StateController.Instance.AllSponsors.Where(s => s.ID < this.ID).Where(s => s.Level > 0).ToArray();
+      Sponsor[] earlierSponsors = StateController.Instance.AllSponsors.Where(s => s.ID < this.ID).ToArray();
+      return boughtEarlierSponsors.Length == earlierSponsors.Length;
     }
   }
 
