@@ -29,7 +29,7 @@ public class Building
     get
     {
       // Same 25% per-level growth as parts and sponsors.
-      return Math.Round(this.BaseCost * GameController.Instance.YearMultiplier * Math.Pow(1.25, (double) this._level));
+      return Math.Round(this.BaseCost * GameController.Instance.YearMultiplier * Math.Pow(1.25, this._level));
     }
   }
 

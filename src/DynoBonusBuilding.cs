@@ -9,7 +9,7 @@ public class DynoBonusBuilding : Building
   {
     get
     {
-      return Math.Pow(1.0199999809265137, (double) this.Level);
+      return Math.Pow(1.02f, this.Level);
     }
   }
 }

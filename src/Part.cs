@@ -69,7 +69,7 @@ public class Part
       // Sum of every level bought so far, each rounded on its own, so it can differ slightly from
       // rounding a closed-form sum.
       for (int index = 0; index < this._level; ++index)
-        num += Math.Round(this.BaseRPPS * Math.Pow(1.0199999809265137, (double) index) * this.Multiplier);
+        num += Math.Round(this.BaseRPPS * Math.Pow(1.02f, index) * this.Multiplier);
       return num;
     }
   }
@@ -80,7 +80,7 @@ public class Part
     {
       // Each level costs 25% more, e.g. base 10, year multiplier 1, level 2 gives round(15.625) =
       // 16.
-      return Math.Round(this.BaseCost * GameController.Instance.YearMultiplier * Math.Pow(1.25, (double) this._level));
+      return Math.Round(this.BaseCost * GameController.Instance.YearMultiplier * Math.Pow(1.25, this._level));
     }
   }
 
@@ -88,7 +88,7 @@ public class Part
   {
     get
     {
-      return Math.Round(this.BaseRPPS * Math.Pow(1.0199999809265137, (double) this._level) * this.Multiplier);
+      return Math.Round(this.BaseRPPS * Math.Pow(1.02f, this._level) * this.Multiplier);
     }
   }
 
@@ -109,7 +109,7 @@ public class Part
     get
     {
       // Rises by 0.1 per enum step, e.g. type 0 weighs 0.5 and type 5 weighs 1.0.
-      return (float) (1.0 + 0.20000000298023224 * (double) this.Type) / 2f;
+      return (float) (1.0 + 0.2f * (double) this.Type) / 2f;
     }
   }
 
@@ -229,7 +229,7 @@ public class Part
       return;
     double num1 = this.CurrentCost;
     // The analytics call takes a float, so larger costs are clamped to float.MaxValue.
-    float num2 = num1 > 3.4028234663852886E+38 ? float.MaxValue : (float) num1;
+    float num2 = num1 > float.MaxValue ? float.MaxValue : (float) num1;
     PluginsController.Instance.RegisterCurrencyEvent(GAResourceFlowType.Sink, "RP", num2, "ingame", this.Type.ToString());
     // Cost is read again after the check, before the level changes, so it matches num1.
     MoneyController.Instance.researchPoints -= this.CurrentCost;

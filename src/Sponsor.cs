@@ -25,7 +25,7 @@ public class Sponsor
       double num = 0.0;
       // Each level adds 3% more than the one before, each step rounded on its own.
       for (int index = 0; index < this._level; ++index)
-        num += Math.Round(this.BaseMPS * Math.Pow(1.0299999713897705, (double) index) * this.Multiplier);
+        num += Math.Round(this.BaseMPS * Math.Pow(1.03f, index) * this.Multiplier);
       return num;
     }
   }
@@ -44,7 +44,7 @@ public class Sponsor
     get
     {
       // Same 25% per-level growth as part costs.
-      return Math.Round(this.BaseCost * GameController.Instance.YearMultiplier * Math.Pow(1.25, (double) this._level));
+      return Math.Round(this.BaseCost * GameController.Instance.YearMultiplier * Math.Pow(1.25, this._level));
     }
   }
 
@@ -52,7 +52,7 @@ public class Sponsor
   {
     get
     {
-      return Math.Round(this.BaseMPS * Math.Pow(1.0299999713897705, (double) this._level) * this.Multiplier);
+      return Math.Round(this.BaseMPS * Math.Pow(1.03f, this._level) * this.Multiplier);
     }
   }
 

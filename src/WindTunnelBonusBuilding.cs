@@ -9,7 +9,7 @@ public class WindTunnelBonusBuilding : Building
   {
     get
     {
-      return Math.Pow(1.0199999809265137, (double) this.Level);
+      return Math.Pow(1.02f, this.Level);
     }
   }
 
@@ -18,7 +18,7 @@ public class WindTunnelBonusBuilding : Building
     get
     {
       // Grows 20% per level, slower than the 25% of parts and sponsors.
-      return this.BaseCost * GameController.Instance.YearMultiplier * Math.Pow(1.2000000476837158, (double) this._level);
+      return this.BaseCost * GameController.Instance.YearMultiplier * Math.Pow(1.2f, this._level);
     }
   }
 
@@ -27,7 +27,7 @@ public class WindTunnelBonusBuilding : Building
     get
     {
       // Flat 2% shown as the next step, though the real gain compounds.
-      return 0.019999980926513672;
+      return 1.02f - 1f;
     }
   }
 
