@@ -120,7 +120,7 @@ public class Building
     UIController.Instance.UpdatePartBuildingSponsor();
     if (this.Level != 1 && (this.Level % 10 != 0 || this.Level > 100))
       return;
-    PluginsController.Instance.LogProgress("BOUGHT_" + this.Type.ToString().ToUpper() + "_LEVEL_" + (object) this.Level);
+    PluginsController.Instance.LogProgress("BOUGHT_" + this.Type.ToString().ToUpper() + "_LEVEL_" + this.Level);
   }
 
   public delegate void OnBuildingLevelChangedEvent(Buildings building);

@@ -29,10 +29,10 @@ public class ClickHandle : MonoBehaviour
   {
     // Subscribed in Awake so taps are handled before any Start runs; none of these handlers are
     // ever removed.
-    TouchControl.Instance.OnTouch += new TouchControl.OnTouchEvent(this.OnTouch);
-    CameraMoveController.Instance.OnCameraDown += new CameraMoveController.OnCameraMoveEvent(this.OnCameraDown);
-    CameraMoveController.Instance.OnCameraUp += new CameraMoveController.OnCameraMoveEvent(this.OnCameraUp);
-    CameraMoveController.Instance.OnCameraGoingUp += new CameraMoveController.OnCameraMoveEvent(this.OnCameraGoingUp);
+    TouchControl.Instance.OnTouch += this.OnTouch;
+    CameraMoveController.Instance.OnCameraDown += this.OnCameraDown;
+    CameraMoveController.Instance.OnCameraUp += this.OnCameraUp;
+    CameraMoveController.Instance.OnCameraGoingUp += this.OnCameraGoingUp;
     this.thisBoxCollider = this.GetComponent<BoxCollider>();
     // Without objects to fade the material array stays null and Fade does nothing.
     if (this.objectsToFade.Length <= 0)
@@ -59,12 +59,12 @@ public class ClickHandle : MonoBehaviour
 
   private void Start()
   {
-    BuildingModelController.Instance.OnBuildingChangeStart += new BuildingModelController.OnBuildingChangeEvent(this.OnBuildingChangeStart);
-    BuildingModelController.Instance.OnBuildingShown += new BuildingModelController.OnBuildingChangeEvent(this.OnBuildingShown);
-    CarModelController.Instance.OnPartChangeStart += new CarModelController.OnCarPartChangeEvent(this.OnPartChangeStart);
-    CarModelController.Instance.OnPartShown += new CarModelController.OnCarPartChangeEvent(this.OnPartShown);
-    TouchControl.Instance.OnTouchStart += new TouchControl.OnTouchStartEvent(this.OnTouchStart);
-    TouchControl.Instance.OnBackButtonPressed += new TouchControl.OnBackButtonPressedEvent(this.OnBackButtonPressed);
+    BuildingModelController.Instance.OnBuildingChangeStart += this.OnBuildingChangeStart;
+    BuildingModelController.Instance.OnBuildingShown += this.OnBuildingShown;
+    CarModelController.Instance.OnPartChangeStart += this.OnPartChangeStart;
+    CarModelController.Instance.OnPartShown += this.OnPartShown;
+    TouchControl.Instance.OnTouchStart += this.OnTouchStart;
+    TouchControl.Instance.OnBackButtonPressed += this.OnBackButtonPressed;
   }
 
   private void OnBackButtonPressed()
@@ -80,7 +80,7 @@ public class ClickHandle : MonoBehaviour
 
   private void OnTouchStart(GameObject g, Vector2 coordinates)
   {
-    if (!((UnityEngine.Object) g != (UnityEngine.Object) null) || !this.clickedThisBuilding)
+    if (g == null || !this.clickedThisBuilding)
       return;
     AnimationController.Instance.HideBuildingPanel(this.building);
   }
@@ -97,14 +97,14 @@ public class ClickHandle : MonoBehaviour
 
   private void OnBuildingChangeStart()
   {
-    if (!((UnityEngine.Object) this.thisBoxCollider != (UnityEngine.Object) null))
+    if (this.thisBoxCollider == null)
       return;
     this.thisBoxCollider.enabled = false;
   }
 
   private void OnBuildingShown()
   {
-    if (!((UnityEngine.Object) this.thisBoxCollider != (UnityEngine.Object) null))
+    if (this.thisBoxCollider == null)
       return;
     this.thisBoxCollider.enabled = true;
   }
@@ -168,7 +168,7 @@ public class ClickHandle : MonoBehaviour
     if (this.cameraFocus)
     {
       // Tapping empty space or the car while zoomed in leaves the building, except during a race.
-      if ((UnityEngine.Object) g == (UnityEngine.Object) null || (UnityEngine.Object) g == (UnityEngine.Object) CarMoveController.Instance.gameObject)
+      if (g == null || g == CarMoveController.Instance.gameObject)
       {
         if (CameraMoveController.Instance.IsCameraDown && GameController.Instance.gameState != GameState.Race && GameController.Instance.gameState != GameState.DriveToRace)
         {
@@ -181,7 +181,7 @@ public class ClickHandle : MonoBehaviour
       }
     }
     // Entering a building needs a tap on this one with the camera fully up and no race under way.
-    if (!((UnityEngine.Object) g == (UnityEngine.Object) ((Component) this).gameObject) || !CameraMoveController.Instance.IsCameraUp || (GameController.Instance.gameState == GameState.DriveToRace || GameController.Instance.gameState == GameState.Race))
+    if (g != this.gameObject || !CameraMoveController.Instance.IsCameraUp || (GameController.Instance.gameState == GameState.DriveToRace || GameController.Instance.gameState == GameState.Race))
       return;
     // Cancels any climb in progress before the camera moves down to this building.
     CameraMoveController.Instance.goingUp = false;
@@ -221,7 +221,7 @@ public class ClickHandle : MonoBehaviour
   private void Update()
   {
     // Spins wheels and rollers only with the car still inside an upgraded dyno and two cars owned.
-    if (!this.clickedThisBuilding || (double) CarMoveController.Instance.speed != 0.0 || (this.building != Buildings.Dyno || StateController.Instance.Dyno.GetModelNumber(-1) <= 1) || !StateController.Instance.HaveTwoCars)
+    if (!this.clickedThisBuilding || CarMoveController.Instance.speed != 0f || (this.building != Buildings.Dyno || StateController.Instance.Dyno.GetModelNumber() <= 1) || !StateController.Instance.HaveTwoCars)
       return;
     int rpm = 100;
     CarMoveController.Instance.SpinWheels(rpm);

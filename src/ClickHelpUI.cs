@@ -10,12 +10,12 @@ public class ClickHelpUI : MonoBehaviour
   private void Start()
   {
     // Never unsubscribed, so the handler outlives the object if it is destroyed.
-    TouchControl.Instance.OnTouch += new TouchControl.OnTouchEvent(this.OnTouch);
+    TouchControl.Instance.OnTouch += this.OnTouch;
   }
 
   private void OnTouch(GameObject g, Vector2 coordinates)
   {
-    if (!((UnityEngine.Object) g == (UnityEngine.Object) ((Component) this).gameObject))
+    if (g != this.gameObject)
       return;
     this.helpUI.ShowUI();
   }

@@ -10,7 +10,7 @@ public class OfficeBonusBuilding : Building
   {
     get
     {
-      return Math.Min(1f, 0.1f + 0.01f * (float) this.Level);
+      return Math.Min(1f, 0.1f + 0.01f * this.Level);
     }
   }
 }

@@ -29,7 +29,7 @@ public class Part
     float num = 1f;
     // Average of first and last part weights times the part count, so it assumes weights grow
     // evenly along the array.
-    Part.totalWeight = (float) (((double) StateController.Instance.AllCarParts[0].Weight + (double) StateController.Instance.AllCarParts[StateController.Instance.AllCarParts.Length - 1].Weight) / 2.0) * (float) StateController.Instance.AllCarParts.Length;
+    Part.totalWeight = (StateController.Instance.AllCarParts[0].Weight + StateController.Instance.AllCarParts[StateController.Instance.AllCarParts.Length - 1].Weight) / 2f * StateController.Instance.AllCarParts.Length;
     // Scales per-part bonuses so that, at high levels, all parts together add up to just under
     // 0.87572.
     Part.onePartMultiplier = 0.87572f / Part.totalWeight;
@@ -50,13 +50,13 @@ public class Part
   {
     get
     {
-      return new object[5]
+      return new object[]
       {
-        (object) this._threshold2,
-        (object) this._threshold3,
-        (object) this._threshold4,
-        (object) this._threshold5,
-        (object) this._threshold6
+        this._threshold2,
+        this._threshold3,
+        this._threshold4,
+        this._threshold5,
+        this._threshold6
       };
     }
   }
@@ -120,7 +120,7 @@ public class Part
       if (this.Level == 0)
         return 0.0f;
       // Level 1 gives 0, level 2 half the full share, approaching the full share as level grows.
-      return (1f - 1f / (float) this.Level) * Part.onePartMultiplier * this.Weight;
+      return (1f - 1f / this.Level) * Part.onePartMultiplier * this.Weight;
     }
   }
 
@@ -238,7 +238,7 @@ public class Part
     // Progress is logged only at level 1 and at every tenth level up to 100.
     if (this.Level != 1 && (this.Level % 10 != 0 || this.Level > 100))
       return;
-    PluginsController.Instance.LogProgress("PART_" + (object) this.Type + "_BOUGHT_LEVEL_" + (object) this.Level);
+    PluginsController.Instance.LogProgress("PART_" + this.Type + "_BOUGHT_LEVEL_" + this.Level);
   }
 
   public delegate void OnPartLevelChangedEvent(Parts part);

@@ -64,7 +64,7 @@ public class Person
   {
     if (!this.CanBeBought)
       return;
-    PluginsController.Instance.LogProgress("BOUGHT_PERSON_" + (object) this.ID);
+    PluginsController.Instance.LogProgress("BOUGHT_PERSON_" + this.ID);
     MoneyController.Instance.money -= this.CurrentCost;
     this.bought = true;
     // Called without a null check, so a subscriber must exist before any purchase.

@@ -42,7 +42,7 @@ public class Quest
         return 100.0;
       // Progress relative to the start, e.g. goal 50, start 10, progress 20 gives floor(20/40*100)
       // = 50.
-      return Math.Floor((double) ((float) this.currentProgress / (float) this.progressiveGoal * 100f));
+      return Math.Floor((float) this.currentProgress / this.progressiveGoal * 100f);
     }
   }
 

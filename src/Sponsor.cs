@@ -35,7 +35,7 @@ public class Sponsor
     get
     {
       // Uses the Dyno building multiplier, where parts use the wind tunnel one.
-      return GameController.Instance.resetBonus * StateController.Instance.Dyno.Multiplier * (double) IAPController.Instance.EarningsBonus;
+      return GameController.Instance.resetBonus * StateController.Instance.Dyno.Multiplier * IAPController.Instance.EarningsBonus;
     }
   }
 
@@ -110,7 +110,7 @@ public class Sponsor
     // Logged at level 1 and every tenth level up to 100.
     if (this.Level != 1 && (this.Level % 10 != 0 || this.Level > 100))
       return;
-    PluginsController.Instance.LogProgress("BOUGHT_SPONSOR_" + this.Name + "_LEVEL_" + (object) this.Level);
+    PluginsController.Instance.LogProgress("BOUGHT_SPONSOR_" + this.Name + "_LEVEL_" + this.Level);
   }
 
   public delegate void OnSponsorBoughtEvent(int id);

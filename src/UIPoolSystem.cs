@@ -17,7 +17,7 @@ public class UIPoolSystem
     {
       GameObject gameObject = Object.Instantiate<GameObject>(prefab);
       gameObject.transform.SetParent(parent.transform);
-      gameObject.gameObject.SetActive(false);
+      gameObject.SetActive(false);
       // Reset after reparenting, as SetParent keeps world scale and would change the local scale.
       gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
       this._pool.Add(gameObject);
@@ -35,12 +35,12 @@ public class UIPoolSystem
   public GameObject GetObject(Vector2 position, double custRp = -1.0, bool rp = true)
   {
     if (this._pool.Count <= 0)
-      return (GameObject) null;
+      return null;
     GameObject gameObject = this._pool[0];
     this._pool.RemoveAt(0);
     // -1 is the marker for the default per-tap RP amount.
     double num = custRp == -1.0 ? MoneyController.Instance.rppt : custRp;
-    gameObject.GetComponentInChildren<Text>().text = string.Format("{0}", (object) num.ToGoodString(true));
+    gameObject.GetComponentInChildren<Text>().text = string.Format("{0}", num.ToGoodString(true));
     PlusTextScript component = gameObject.GetComponent<PlusTextScript>();
     component.rp = rp;
     // Passes the raw value on, including -1, so the label can tell a default reward apart.
@@ -64,9 +64,9 @@ public class UIPoolSystem
     {
       GameObject pool = this._pool[0];
       this._pool.RemoveAt(0);
-      Object.Destroy((Object) pool);
+      Object.Destroy(pool);
     }
     // After this call the pool is unusable; GetObject would throw on the null list.
-    this._pool = (List<GameObject>) null;
+    this._pool = null;
   }
 }

@@ -46,6 +46,6 @@ public class WindTunnelBonusBuilding : Building
     MoneyController.Instance.RecalculateRPPS();
     if (this.Level != 1 && (this.Level % 10 != 0 || this.Level > 100))
       return;
-    PluginsController.Instance.LogProgress("BOUGHT_WIND_TUNNEL_LEVEL_" + (object) this.Level);
+    PluginsController.Instance.LogProgress("BOUGHT_WIND_TUNNEL_LEVEL_" + this.Level);
   }
 }
