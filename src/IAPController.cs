@@ -646,9 +646,8 @@ public class IAPController : MonoBehaviour
         MoneyController.Instance.money += moneyToGive;
 		BoughtMoneyEver = true;
 
-        double moneyAsADouble = moneyToGive;
         // Analytics takes a float, so amounts beyond float range are sent as float.MaxValue.
-        float moneyAsAFloat = (moneyAsADouble > float.MaxValue) ? float.MaxValue : (float)moneyAsADouble;
+        float moneyAsAFloat = (moneyToGive > float.MaxValue) ? float.MaxValue : (float)moneyToGive;
         PluginsController.Instance.RegisterCurrencyEvent(GameAnalyticsSDK.GAResourceFlowType.Source, "Money", moneyAsAFloat, "purchase", "boughtMoney");
     }  
 
