@@ -74,29 +74,29 @@ public class Building
 
   public int GetModelNumber(int lvl = -1)
   {
-    int num = this.Level;
+    int level = this.Level;
     if (lvl > 0)
-      num = lvl;
-    if (num >= this._threshold6 && this._threshold6 > 0)
+      level = lvl;
+    if (level >= this._threshold6 && this._threshold6 > 0)
       return 6;
-    if (num >= this._threshold5 && this._threshold5 > 0)
+    if (level >= this._threshold5 && this._threshold5 > 0)
       return 5;
-    if (num >= this._threshold4 && this._threshold4 > 0)
+    if (level >= this._threshold4 && this._threshold4 > 0)
       return 4;
-    if (num >= this._threshold3 && this._threshold3 > 0)
+    if (level >= this._threshold3 && this._threshold3 > 0)
       return 3;
-    if (num >= this._threshold2 && this._threshold2 > 0)
+    if (level >= this._threshold2 && this._threshold2 > 0)
       return 2;
     return 1;
   }
 
   public bool IsThreshold(int lvl = -1)
   {
-    int num = this.Level;
+    int level = this.Level;
     if (lvl > 0)
-      num = lvl;
+      level = lvl;
     // Level 0 counts as a threshold, as for parts.
-    return num == 0 || num == this._threshold2 || num == this._threshold3 || num == this._threshold4 || num == this._threshold5 || num == this._threshold6;
+    return level == 0 || level == this._threshold2 || level == this._threshold3 || level == this._threshold4 || level == this._threshold5 || level == this._threshold6;
   }
 
   /// <summary>

@@ -673,11 +673,11 @@ public class GameController : MonoBehaviour
         {
             // A tap is worth the larger of a quarter of rpps and rppt. With rpps 100 and rppt 10,
             // a tap adds 25.
-            double min = MoneyController.Instance.rpps / 4 > MoneyController.Instance.rppt ? MoneyController.Instance.rpps / 4 : MoneyController.Instance.rppt;
+            double tapScore = MoneyController.Instance.rpps / 4 > MoneyController.Instance.rppt ? MoneyController.Instance.rpps / 4 : MoneyController.Instance.rppt;
 
 
             UIController.Instance.FlashProgressBarFill();
-            currentDriveScore += min;
+            currentDriveScore += tapScore;
             tapping = true;
         }
     }

@@ -90,7 +90,7 @@ public class IAPController : MonoBehaviour
             _boughtPaint = value;
             if (value)
             {
-				SetGarageLevel50();
+				SetGarageLevel20();
                 // Only unlocks the paint garage from level 0, so repeat grants leave upgraded
                 // levels as they are.
                 if(StateController.Instance.PaintGarage.Level == 0)
@@ -115,7 +115,7 @@ public class IAPController : MonoBehaviour
             _boughtDyno = value;
             if (value)
             {
-				SetGarageLevel50();
+				SetGarageLevel20();
                 // Only unlocks the dyno from level 0, so repeat grants leave upgraded levels as
                 // they are.
                 if(StateController.Instance.Dyno.Level == 0)
@@ -142,7 +142,7 @@ public class IAPController : MonoBehaviour
             _boughtDriveForFree = value;
             if (value)
             {
-				SetGarageLevel50();
+				SetGarageLevel20();
                 Bought(ProductID.drive);
             }
         }
@@ -744,7 +744,7 @@ public class IAPController : MonoBehaviour
 	/// Without two cars the garage is set to level 20 and its model swapped. With two cars it
 	/// changes nothing, unless the level is already exactly 20.
 	/// </summary>
-	void SetGarageLevel50()
+	void SetGarageLevel20()
 	{
 		if (!StateController.Instance.HaveTwoCars)
 		{

@@ -26,16 +26,16 @@ public class Part
   /// </summary>
   public static void RecalculateTotalSpeedBonus()
   {
-    float num = 1f;
+    float speedBonus = 1f;
     // Average of first and last part weights times the part count, so it assumes weights grow
     // evenly along the array.
     Part.totalWeight = (StateController.Instance.AllCarParts[0].Weight + StateController.Instance.AllCarParts[StateController.Instance.AllCarParts.Length - 1].Weight) / 2f * StateController.Instance.AllCarParts.Length;
     // Scales per-part bonuses so that, at high levels, all parts together add up to just under
     // 0.87572.
     Part.onePartMultiplier = 0.87572f / Part.totalWeight;
-    foreach (Part allCarPart in StateController.Instance.AllCarParts)
-      num += allCarPart.SpeedBonus;
-    Part.totalSpeedBonus = num;
+    foreach (Part part in StateController.Instance.AllCarParts)
+      speedBonus += part.SpeedBonus;
+    Part.totalSpeedBonus = speedBonus;
   }
 
   public Parts Type { get; set; }
@@ -65,12 +65,12 @@ public class Part
   {
     get
     {
-      double num = 0.0;
+      double rpps = 0.0;
       // Sum of every level bought so far, each rounded on its own, so it can differ slightly from
       // rounding a closed-form sum.
       for (int index = 0; index < this._level; ++index)
-        num += Math.Round(this.BaseRPPS * Math.Pow(1.02f, index) * this.Multiplier);
-      return num;
+        rpps += Math.Round(this.BaseRPPS * Math.Pow(1.02f, index) * this.Multiplier);
+      return rpps;
     }
   }
 
@@ -153,31 +153,31 @@ public class Part
 
   public int GetModelNumber(int lvl = -1)
   {
-    int num = this.Level;
+    int level = this.Level;
     // Zero or negative means use the current level.
     if (lvl > 0)
-      num = lvl;
+      level = lvl;
     // Checked from highest down so the highest reached threshold wins.
-    if (num >= this._threshold6 && this._threshold6 > 0)
+    if (level >= this._threshold6 && this._threshold6 > 0)
       return 6;
-    if (num >= this._threshold5 && this._threshold5 > 0)
+    if (level >= this._threshold5 && this._threshold5 > 0)
       return 5;
-    if (num >= this._threshold4 && this._threshold4 > 0)
+    if (level >= this._threshold4 && this._threshold4 > 0)
       return 4;
-    if (num >= this._threshold3 && this._threshold3 > 0)
+    if (level >= this._threshold3 && this._threshold3 > 0)
       return 3;
-    if (num >= this._threshold2 && this._threshold2 > 0)
+    if (level >= this._threshold2 && this._threshold2 > 0)
       return 2;
     return 1;
   }
 
   public bool IsThreshold(int lvl = -1)
   {
-    int num = this.Level;
+    int level = this.Level;
     if (lvl > 0)
-      num = lvl;
+      level = lvl;
     // Level 0 counts as a threshold, so an unbought part also reports true.
-    if (num != 0 && num != this._threshold2 && (num != this._threshold3 && num != this._threshold4) && (num != this._threshold5 && num != this._threshold6))
+    if (level != 0 && level != this._threshold2 && (level != this._threshold3 && level != this._threshold4) && (level != this._threshold5 && level != this._threshold6))
       return false;
     return true;
   }
@@ -227,11 +227,11 @@ public class Part
   {
     if (!this.CanBeBought)
       return;
-    double num1 = this.CurrentCost;
+    double cost = this.CurrentCost;
     // The analytics call takes a float, so larger costs are clamped to float.MaxValue.
-    float num2 = num1 > float.MaxValue ? float.MaxValue : (float) num1;
-    PluginsController.Instance.RegisterCurrencyEvent(GAResourceFlowType.Sink, "RP", num2, "ingame", this.Type.ToString());
-    // Cost is read again after the check, before the level changes, so it matches num1.
+    float analyticsCost = cost > float.MaxValue ? float.MaxValue : (float) cost;
+    PluginsController.Instance.RegisterCurrencyEvent(GAResourceFlowType.Sink, "RP", analyticsCost, "ingame", this.Type.ToString());
+    // CurrentCost is read again after the check, before the level changes, so it matches cost.
     MoneyController.Instance.researchPoints -= this.CurrentCost;
     ++this.Level;
     MoneyController.Instance.RecalculateRPPS();

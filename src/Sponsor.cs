@@ -22,11 +22,11 @@ public class Sponsor
   {
     get
     {
-      double num = 0.0;
+      double mps = 0.0;
       // Each level adds 3% more than the one before, each step rounded on its own.
       for (int index = 0; index < this._level; ++index)
-        num += Math.Round(this.BaseMPS * Math.Pow(1.03f, index) * this.Multiplier);
-      return num;
+        mps += Math.Round(this.BaseMPS * Math.Pow(1.03f, index) * this.Multiplier);
+      return mps;
     }
   }
 

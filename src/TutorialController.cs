@@ -604,8 +604,8 @@ public class TutorialController : MonoBehaviour {
 	/// </summary>
 	public void SetHandPosition(Vector3 position, bool worldPosition = false, bool straight = false, bool scrolling = false) {
 		if (worldPosition) {
-			Vector3 position1 = Camera.main.WorldToScreenPoint(position);
-			position = new Vector3(position1.x, position1.y, 0f);
+			Vector3 screenPosition = Camera.main.WorldToScreenPoint(position);
+			position = new Vector3(screenPosition.x, screenPosition.y, 0f);
 		}
 		
 		if (straight) {

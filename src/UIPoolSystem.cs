@@ -39,12 +39,12 @@ public class UIPoolSystem
     GameObject gameObject = this._pool[0];
     this._pool.RemoveAt(0);
     // -1 is the marker for the default per-tap RP amount.
-    double num = custRp == -1.0 ? MoneyController.Instance.rppt : custRp;
-    gameObject.GetComponentInChildren<Text>().text = string.Format("{0}", num.ToGoodString(true));
-    PlusTextScript component = gameObject.GetComponent<PlusTextScript>();
-    component.rp = rp;
+    double points = custRp == -1.0 ? MoneyController.Instance.rppt : custRp;
+    gameObject.GetComponentInChildren<Text>().text = string.Format("{0}", points.ToGoodString(true));
+    PlusTextScript plusText = gameObject.GetComponent<PlusTextScript>();
+    plusText.rp = rp;
     // Passes the raw value on, including -1, so the label can tell a default reward apart.
-    component.pointsToAdd = custRp;
+    plusText.pointsToAdd = custRp;
     gameObject.transform.position = new Vector3(position.x, position.y, 0.0f);
     gameObject.SetActive(true);
     return gameObject;
@@ -62,9 +62,9 @@ public class UIPoolSystem
   {
     while (this._pool.Count > 0)
     {
-      GameObject pool = this._pool[0];
+      GameObject pooledObject = this._pool[0];
       this._pool.RemoveAt(0);
-      Object.Destroy(pool);
+      Object.Destroy(pooledObject);
     }
     // After this call the pool is unusable; GetObject would throw on the null list.
     this._pool = null;
