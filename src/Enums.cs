@@ -38,9 +38,7 @@ public enum Parts
     Aerodynamics,
     Engine,
     Turbo,
-    Diffuser,
-    Tires = FrontTires,
-    Tire1 = FrontTires
+    Diffuser
 }
 
 public enum Buildings { Garage, Paint, Dyno, Aero, Office, Shop }

@@ -635,7 +635,7 @@ public class GameController : MonoBehaviour
 
     void OnPartLevelChanged(Parts part)
     {
-        if (year == 2016 && part >= Parts.Tire1 && StateController.Instance.Gearbox.Level > 0)
+        if (year == 2016 && part >= Parts.FrontTires && StateController.Instance.Gearbox.Level > 0)
         {
             Hand3D.SetActive(true);
         }

@@ -154,7 +154,7 @@ public class TutorialController : MonoBehaviour {
 			GoToNextStep(false, NewTutorialSteps.TutorialEnded);
 		} else if (tutorialSaveData.currentTutorialStep == NewTutorialSteps.LetsUpgradeFirstPart) {
 			if (QuestController.Instance.questSaveData.currentQuest.goalType == QuestGoalType.Part) {
-				if (QuestController.Instance.questSaveData.currentQuest.part == Parts.Tires && QuestController.Instance.questSaveData.currentQuest.goal == 10) {
+				if (QuestController.Instance.questSaveData.currentQuest.part == Parts.FrontTires && QuestController.Instance.questSaveData.currentQuest.goal == 10) {
 					GoToNextStep(false, NewTutorialSteps.TutorialEnded);
 				}
 			}
@@ -191,7 +191,7 @@ public class TutorialController : MonoBehaviour {
 			DisableHands();
 			
 			if (QuestController.Instance.questSaveData.currentQuest.goalType == QuestGoalType.Part && !QuestController.Instance.questSaveData.currentQuest.done) {
-				if (QuestController.Instance.questSaveData.currentQuest.part == Parts.Tires) {
+				if (QuestController.Instance.questSaveData.currentQuest.part == Parts.FrontTires) {
 					StartCoroutine(ShowHandWithDelay(UIController.Instance.FTiresButton.transform, false));
 					// Records when the hand appeared. OnScrollValueChanged uses it to ignore
 					// scrolling in the first half second.
@@ -212,7 +212,7 @@ public class TutorialController : MonoBehaviour {
 
 	private void OnPartLevelChanged (Parts part) {
 		if (IsTutorialOn) {
-			if (part == Parts.Tires) {
+			if (part == Parts.FrontTires) {
 				// At LetsUpgradeFirstPart, any tire upgrade advances the step. At
 				// FrontTiresUpgradedToLevel1, the step advances only once the front tires reach
 				// the quest goal.
