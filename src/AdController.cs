@@ -75,13 +75,13 @@ public class AdController : MonoBehaviour, IRewardedVideoAdListener
         int min = 30;
         int max = 60;
 
-        // Integer division happens before the conversion to float. With 7 starts, 7/3 = 2, so test
-        // = 3.
-        float test = ((StatsController.Instance.Stats.noOfGameStarts / 3) + 1);
+        // Integer division happens before the conversion to float. With 7 starts, 7/3 = 2, so
+        // startGroup = 3.
+        float startGroup = ((StatsController.Instance.Stats.noOfGameStarts / 3) + 1);
 
-        // mod shrinks toward 1 as starts grow. One or two starts give test 1 and mod 2, so the
-        // range is 60 to 120. Three to five starts give mod 1.5.
-        mod = 1 + (1/test);
+        // mod shrinks toward 1 as starts grow. One or two starts give startGroup 1 and mod 2, so
+        // the range is 60 to 120. Three to five starts give mod 1.5.
+        mod = 1 + (1/startGroup);
 
         float rand = Random.Range(min * mod, max * mod);
         // Reward scales with both income rates. With rpps 10, rppt 2, multiplier 12 and rand 40,
@@ -185,7 +185,7 @@ public class AdController : MonoBehaviour, IRewardedVideoAdListener
         Appodeal.show(Appodeal.REWARDED_VIDEO);
     }
 
-    IEnumerator WaitASecond()
+    IEnumerator ClearShowingAdAfterWait()
     {
         yield return new WaitForSeconds(3f);
 
@@ -218,7 +218,7 @@ public class AdController : MonoBehaviour, IRewardedVideoAdListener
 
         // showingAd stays true for 3 more seconds, so a late load-failure callback still shows the
         // no-ad panel.
-        StartCoroutine(WaitASecond());
+        StartCoroutine(ClearShowingAdAfterWait());
         WaitForNewAd();
     }
 
@@ -262,9 +262,9 @@ public class AdController : MonoBehaviour, IRewardedVideoAdListener
 
         // Clamps to float.MaxValue before the cast, so very large double rewards still log a
         // finite value.
-        float floatr = adReward > float.MaxValue ? float.MaxValue : (float)adReward;
+        float analyticsReward = adReward > float.MaxValue ? float.MaxValue : (float)adReward;
 
-        PluginsController.Instance.RegisterCurrencyEvent(GameAnalyticsSDK.GAResourceFlowType.Source, "RP", floatr, "adReward", "offeredAd");
+        PluginsController.Instance.RegisterCurrencyEvent(GameAnalyticsSDK.GAResourceFlowType.Source, "RP", analyticsReward, "adReward", "offeredAd");
         // The reward is given on finish. Closing a video does not give it.
         GiveReward();
     }

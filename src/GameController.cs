@@ -433,8 +433,8 @@ public class GameController : MonoBehaviour
         if (success)
         {
             // GameAnalytics takes a float amount, so larger prizes are clamped to float.MaxValue.
-            var flt = currentDrivePrize > float.MaxValue ? float.MaxValue : (float)currentDrivePrize;
-            PluginsController.Instance.RegisterCurrencyEvent(GAResourceFlowType.Source, "RP", flt, "ingame", "drive");
+            var analyticsPrize = currentDrivePrize > float.MaxValue ? float.MaxValue : (float)currentDrivePrize;
+            PluginsController.Instance.RegisterCurrencyEvent(GAResourceFlowType.Source, "RP", analyticsPrize, "ingame", "drive");
         }
 
         yield return new WaitForSeconds(2.5f);

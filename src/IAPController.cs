@@ -394,7 +394,7 @@ public class IAPController : MonoBehaviour
 		}
 	}
 
-    System.Collections.IEnumerator WaitASecond()
+    System.Collections.IEnumerator ClearBuyingAfterWait()
     {
         yield return new WaitForSeconds(2);
         buying = false;
@@ -516,7 +516,7 @@ public class IAPController : MonoBehaviour
 
         AdController.Instance.HideBannerAd();
         UpdateUI();
-        StartCoroutine(WaitASecond());
+        StartCoroutine(ClearBuyingAfterWait());
     }
 
     public void BuyPaintGarage()
